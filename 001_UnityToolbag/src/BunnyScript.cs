@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// A creature that circles a planet's centre. Normal ones hop and squash, Metal and Lava ones bob
+/// A creature that circles a planet's centre. Normal and Green ones hop and squash, Metal and Lava ones bob
 /// along the surface normal, and Ice ones wobble their rotation.
 /// </summary>
 public class BunnyScript : MonoBehaviour {
@@ -46,7 +46,7 @@ public class BunnyScript : MonoBehaviour {
 		amplitude = 5;
 		speed = 3;
 		
-		if (type == CreatureType.Normal) {
+		if (type == CreatureType.Normal || type == CreatureType.Green) {
 			bunnyRadius = 10;
 			bunnySize = Random.Range(0.5f, 1f);
 		} else if (type == CreatureType.Metal) {
@@ -108,7 +108,7 @@ public class BunnyScript : MonoBehaviour {
 		
 		if (GameState.Instance.gameOverOn || GameState.Instance.pauseOn || GameState.Instance.deadPauseOn || GameState.Instance.settingsOn || GameState.waitTillNextDialogUp) return;
 		
-		if (type == CreatureType.Normal) {
+		if (type == CreatureType.Normal || type == CreatureType.Green) {
 			if (!jumping) {
 				
 				if (canRotate) {

@@ -149,6 +149,7 @@ public class ShopItemScript : MonoBehaviour
 		screwSprite.transform.localPosition = new Vector3 (59 - priceWidth - screwWidth * 0.7f, screwSprite.transform.localPosition.y, screwSprite.transform.localPosition.z);
 		
 		purchased = _upgrade.purchased;
+		equipped = _upgrade.equipped;
 		
 		RefreshColor ();
 	}
