@@ -161,9 +161,7 @@ public class RunTests
 	public void MenuButtonOfTheGameOverScreenGoesBackToTheMainMenu()
 	{
 		Session session = Play.Run();
-		player.transform.position = new Vector3(-228, -1500, 0);
-		player.isFlying = true;
-		Play.Until(() => Play.State.gameOverOn && !GameState.waitTillNextDialogUp);
+		Play.Fall();
 		session.Do("tap menuButton", "frames 30");
 
 		Assert.StartsWith("screens: MainMenu\n", Session.ScreenText());

@@ -35,6 +35,17 @@ static class Play
 		Assert.True(condition(), "condition not reached in " + limit + " frames");
 	}
 
+	/// <summary>
+	/// Drops the player far below its planet, so the run ends by falling, and waits for the screen
+	/// that follows.
+	/// </summary>
+	public static void Fall()
+	{
+		Player.transform.position += new Vector3(0, -2000, 0);
+		Player.isFlying = true;
+		Until(() => State.pauseOn || (State.gameOverOn && !GameState.waitTillNextDialogUp));
+	}
+
 	public static GameObject Find(string name) => Engine.Objects.First(o => o.name == name);
 
 	public static float Distance(Vector3 a, Vector3 b) => Vector2.Distance(a, b);
