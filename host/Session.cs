@@ -69,7 +69,7 @@ public class Session
 
 	/// <summary>
 	/// Presses on the active object for one frame and releases it the next, at its screen point through
-	/// the camera above it.
+	/// the camera above it, then runs the frame that shows the result.
 	/// </summary>
 	string Tap(string name)
 	{
@@ -89,6 +89,8 @@ public class Session
 		Engine.MouseDown();
 		Engine.Frame();
 		Engine.MouseUp();
+		Engine.Frame();
+		// The frame that first shows what the tap opened (new screens start in it).
 		Engine.Frame();
 		return "";
 	}
