@@ -109,6 +109,7 @@ public class GoalTests
 
 		Play.Fall();
 		Play.Until(() => GameState.completedGoalsCount == 1);
+		Assert.Contains(Engine.Objects, o => o.name == "PickupGoals");
 		Assert.Equal(new[] { 4, 2, 3 }, state.active_goals);
 		Assert.True(GameState.claimingReward);
 		Play.Until(() => !GameState.claimingReward);
