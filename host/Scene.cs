@@ -329,23 +329,9 @@ public static class Scene
 			string name = "b0" + i;
 			Engine.RegisterPrefab(name, () => WithSprite(Obj(name, null), 200, 150));
 		}
-		Engine.RegisterPrefab("Star", () => {
-			GameObject go = WithSprite(Obj("Star", null), 1, 1);
-			go.AddComponent<StarScript>();
-			return go;
-		});
-		Engine.RegisterPrefab("PickupGoals", () => {
-			GameObject go = WithSprite(Obj("PickupGoals", null));
-			go.AddComponent<PickupGoalsScript>();
-			return go;
-		});
-		Engine.RegisterPrefab("GoalsParticleSystem", () => {
-			GameObject go = Obj("GoalsParticleSystem", null);
-			go.AddComponent<ParticleSystem>();
-			go.AddComponent<MeshRenderer>();
-			go.AddComponent<DustParticleSystemScript>();
-			return go;
-		});
+		SpritePrefab<StarScript>("Star", 1, 1);
+		SpritePrefab<PickupGoalsScript>("PickupGoals");
+		ParticlePrefab("GoalsParticleSystem");
 		Engine.RegisterPrefab("PickupCollider", () => {
 			GameObject go = WithSprite(Obj("PickupCollider", null));
 			go.AddComponent<AudioSource>();
@@ -355,11 +341,7 @@ public static class Scene
 			script.shadow = WithSprite(Obj("shadow", go.transform));
 			return go;
 		});
-		Engine.RegisterPrefab("StarUI", () => {
-			GameObject go = WithSprite(Obj("StarUI", null));
-			go.AddComponent<StarUIScript>();
-			return go;
-		});
+		SpritePrefab<StarUIScript>("StarUI");
 		Engine.RegisterPrefab("PlayerCharacter", () => {
 			GameObject go = Obj("PlayerCharacter", null);
 			Fill(go.AddComponent<PlayerCharacterScript>());
@@ -372,8 +354,23 @@ public static class Scene
 			Fill(go.AddComponent<ShopItemScript>());
 			return go;
 		});
-		Engine.RegisterPrefab("DustParticleSystem", () => {
-			GameObject go = Obj("DustParticleSystem", null);
+		ParticlePrefab("DustParticleSystem");
+	}
+
+	static void SpritePrefab<T>(string name, float width = 10, float height = 10) where T : Component, new()
+	{
+		Engine.RegisterPrefab(name, () => {
+			GameObject go = WithSprite(Obj(name, null), width, height);
+			go.AddComponent<T>();
+			return go;
+		});
+	}
+
+	// Dust that removes itself after one cycle of its particle system.
+	static void ParticlePrefab(string name)
+	{
+		Engine.RegisterPrefab(name, () => {
+			GameObject go = Obj(name, null);
 			go.AddComponent<ParticleSystem>();
 			go.AddComponent<MeshRenderer>();
 			go.AddComponent<DustParticleSystemScript>();

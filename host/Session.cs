@@ -122,6 +122,7 @@ public class Session
 		text.AppendFormat(CultureInfo.InvariantCulture,
 			"state: {0} levelReady={1} pauseOn={2} gameOverOn={3} deadPauseOn={4} settingsOn={5} creditsOn={6} dialogOn={7} goalsOn={8}\n",
 			s.currentGameState, s.levelReady, s.pauseOn, s.gameOverOn, s.deadPauseOn, s.settingsOn, s.creditsOn, s.dialogOn, s.goalsOn);
+		if (s.creditsOn) text.AppendFormat(CultureInfo.InvariantCulture, "credits: y={0:F1}\n", Scene.ui.credits.transform.position.y);
 		text.AppendFormat(CultureInfo.InvariantCulture,
 			"stash: {0} bestDistance: {1} bestLoot: {2} collectedInTotal: {3} introPlayed: {4} introRunning: {6} mainPlanetActive: {5}\n",
 			s.pickupsTotalCount, s.bestEverDistance, s.bestEverGameScore, s.pickupsCollectedInTotal, s.introPlayed, GameScript.mainPlanet.activeSelf, GameScript.introCam != null);

@@ -46,7 +46,7 @@ public class ScreenTests
 		first.Do("tap ResumeButton", "frames 30");
 		Play.Fall();
 		first.Do("tap menuButton", "tap shopButton", "frames 2");
-		Play.State.pickupsTotalCount += 400;
+		Play.State.pickupsTotalCount += 200;
 		Vector3 row = GameScript.UICamera.GetComponent<Camera>().WorldToScreenPoint(Engine.Objects.Select(o => o.GetComponent<ShopItemScript>()).First(r => r != null && r.id == upgradeId.BikeBaronHead).transform.position);
 		first.Do("down " + row.x + " " + row.y, "up " + row.x + " " + row.y);
 		string saved = Session.StateText();

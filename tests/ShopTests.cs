@@ -38,7 +38,7 @@ public class ShopTests
 		}
 
 		Tap(session, upgradeId.BikeBaronHead);
-		Assert.Equal(600, state.pickupsTotalCount);
+		Assert.Equal(800, state.pickupsTotalCount);
 		Assert.Equal("Equipped", Price(upgradeId.BikeBaronHead));
 		Assert.True(Play.Player.character.GetComponent<PlayerCharacterScript>().headBikeBaron.enabled);
 		Assert.True(Play.UI.spaceshipScreen.playerCharacter.GetComponent<PlayerCharacterScript>().headBikeBaron.enabled);
@@ -47,12 +47,12 @@ public class ShopTests
 		Assert.False(Play.Player.character.GetComponent<PlayerCharacterScript>().headBikeBaron.enabled);
 		Tap(session, upgradeId.BikeBaronHead);
 		Assert.Equal("Equipped", Price(upgradeId.BikeBaronHead));
-		Assert.Equal(600, state.pickupsTotalCount);
+		Assert.Equal(800, state.pickupsTotalCount);
 
 		Tap(session, upgradeId.FastestJump);
 		Assert.Contains("label messageLabel: Not enough screws", Session.ScreenText());
 		Assert.True(state.dialogOn);
-		Assert.Equal(600, state.pickupsTotalCount);
+		Assert.Equal(800, state.pickupsTotalCount);
 		Tap(session, upgradeId.BikeBaronBody);
 		session.Do("frames 1");
 		Assert.False(state.dialogOn);
@@ -68,13 +68,13 @@ public class ShopTests
 	[Fact]
 	public void PriceIsPaidOnlyWhenTheStashHoldsIt()
 	{
-		Session session = OpenShop(399);
+		Session session = OpenShop(199);
 		Tap(session, upgradeId.BikeBaronHead);
 		Assert.False(GameState.upgrades[upgradeId.BikeBaronHead].purchased);
-		Assert.Equal(399, state.pickupsTotalCount);
+		Assert.Equal(199, state.pickupsTotalCount);
 
 		session.Do("down", "up", "frames 1");
-		state.pickupsTotalCount = 400;
+		state.pickupsTotalCount = 200;
 		Tap(session, upgradeId.BikeBaronHead);
 		Assert.True(GameState.upgrades[upgradeId.BikeBaronHead].purchased);
 		Assert.Equal(0, state.pickupsTotalCount);

@@ -122,10 +122,10 @@ public class GameState : MonoBehaviour {
 		u.Add(upgradeId.PickupsMultiplier3x, new Upgrade(upgradeId.PickupsMultiplier3x, "upgrade_multiplier_02", "Start with 3x multiplier", 5000));
 		u.Add(upgradeId.TripleJump, new Upgrade(upgradeId.TripleJump, "upgrade_triple_jump", "Triple jump", 2500));
 		u.Add(upgradeId.TrailPrediction, new Upgrade(upgradeId.TrailPrediction, "upgrade_trail", "Jump trail prediction", 800));
-		u.Add(upgradeId.BikeBaronHead, new Upgrade(upgradeId.BikeBaronHead, "upgrade_bikebaron_head", "Bike baron helmet", 400));
-		u.Add(upgradeId.BikeBaronBody, new Upgrade(upgradeId.BikeBaronBody, "upgrade_bikebaron_body", "Bike baron suit", 600));
-		u.Add(upgradeId.SteampunkHead, new Upgrade(upgradeId.SteampunkHead, "upgrade_steampunk_head", "Steampunk hat", 400));
-		u.Add(upgradeId.SteampunkBody, new Upgrade(upgradeId.SteampunkBody, "upgrade_steampunk_body", "Steampunk suit", 600));
+		u.Add(upgradeId.BikeBaronHead, new Upgrade(upgradeId.BikeBaronHead, "upgrade_bikebaron_head", "Bike baron helmet", 200));
+		u.Add(upgradeId.BikeBaronBody, new Upgrade(upgradeId.BikeBaronBody, "upgrade_bikebaron_body", "Bike baron suit", 400));
+		u.Add(upgradeId.SteampunkHead, new Upgrade(upgradeId.SteampunkHead, "upgrade_steampunk_head", "Steampunk hat", 250));
+		u.Add(upgradeId.SteampunkBody, new Upgrade(upgradeId.SteampunkBody, "upgrade_steampunk_body", "Steampunk suit", 500));
 		return u;
 	}
 
