@@ -388,6 +388,7 @@ public class GameState : MonoBehaviour {
 		bestEverGameScore = PlayerPrefs.GetInt("bestEverGameScore", 0);
 		introPlayed = PlayerPrefs.GetInt("introPlayed", 0) == 1;
 		completedGoalsCount = PlayerPrefs.GetInt("completedGoalsCount", 0);
+		gameFinished = completedGoalsCount == goals.Count;
 
 		foreach (KeyValuePair<int, Goal> entry in goals) {
 			entry.Value.currentValue = PlayerPrefs.GetFloat("goal" + entry.Key + "Value", 0);
