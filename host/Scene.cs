@@ -110,7 +110,7 @@ public static class Scene
 	{
 		foreach (FieldInfo field in script.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance)) {
 			object value = field.GetValue(script);
-			if (field.Name.StartsWith("_") || (value != null && !(value is UnityEngine.Object o && o == null))) continue;
+			if (field.Name.StartsWith("_") || value != null) continue;
 			Type type = field.FieldType;
 			if (type == typeof(AudioClip)) {
 				field.SetValue(script, Engine.PlaceholderClip(field.Name));

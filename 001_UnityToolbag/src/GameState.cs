@@ -113,36 +113,44 @@ public class GameState : MonoBehaviour {
 
 	static Dictionary<upgradeId, Upgrade> CreateUpgrades() {
 		Dictionary<upgradeId, Upgrade> u = new Dictionary<upgradeId, Upgrade>();
-		u.Add(upgradeId.FasterJump, new Upgrade(upgradeId.FasterJump, "upgrade_jump_01", "Faster jump", 300));
-		u.Add(upgradeId.EvenFasterJump, new Upgrade(upgradeId.EvenFasterJump, "upgrade_jump_02", "Even faster jump", 1000));
-		u.Add(upgradeId.FastestJump, new Upgrade(upgradeId.FastestJump, "upgrade_jump_03", "Fastest jump", 3000));
-		u.Add(upgradeId.PickupRange2x, new Upgrade(upgradeId.PickupRange2x, "upgrade_magnet_01", "Screw magnet", 500));
-		u.Add(upgradeId.PickupRange3x, new Upgrade(upgradeId.PickupRange3x, "upgrade_magnet_02", "Super screw magnet", 2000));
-		u.Add(upgradeId.PickupsMultiplier2x, new Upgrade(upgradeId.PickupsMultiplier2x, "upgrade_multiplier_01", "Start with 2x multiplier", 1500));
-		u.Add(upgradeId.PickupsMultiplier3x, new Upgrade(upgradeId.PickupsMultiplier3x, "upgrade_multiplier_02", "Start with 3x multiplier", 5000));
-		u.Add(upgradeId.TripleJump, new Upgrade(upgradeId.TripleJump, "upgrade_triple_jump", "Triple jump", 2500));
-		u.Add(upgradeId.TrailPrediction, new Upgrade(upgradeId.TrailPrediction, "upgrade_trail", "Jump trail prediction", 800));
-		u.Add(upgradeId.BikeBaronHead, new Upgrade(upgradeId.BikeBaronHead, "upgrade_bikebaron_head", "Bike baron helmet", 200));
-		u.Add(upgradeId.BikeBaronBody, new Upgrade(upgradeId.BikeBaronBody, "upgrade_bikebaron_body", "Bike baron suit", 400));
-		u.Add(upgradeId.SteampunkHead, new Upgrade(upgradeId.SteampunkHead, "upgrade_steampunk_head", "Steampunk hat", 250));
-		u.Add(upgradeId.SteampunkBody, new Upgrade(upgradeId.SteampunkBody, "upgrade_steampunk_body", "Steampunk suit", 500));
+		foreach (Upgrade upgrade in new Upgrade[] {
+			new Upgrade(upgradeId.FasterJump, "upgrade_jump_01", "Faster jump", 300),
+			new Upgrade(upgradeId.EvenFasterJump, "upgrade_jump_02", "Even faster jump", 1000),
+			new Upgrade(upgradeId.FastestJump, "upgrade_jump_03", "Fastest jump", 3000),
+			new Upgrade(upgradeId.PickupRange2x, "upgrade_magnet_01", "Screw magnet", 500),
+			new Upgrade(upgradeId.PickupRange3x, "upgrade_magnet_02", "Super screw magnet", 2000),
+			new Upgrade(upgradeId.PickupsMultiplier2x, "upgrade_multiplier_01", "Start with 2x multiplier", 1500),
+			new Upgrade(upgradeId.PickupsMultiplier3x, "upgrade_multiplier_02", "Start with 3x multiplier", 5000),
+			new Upgrade(upgradeId.TripleJump, "upgrade_triple_jump", "Triple jump", 2500),
+			new Upgrade(upgradeId.TrailPrediction, "upgrade_trail", "Jump trail prediction", 800),
+			new Upgrade(upgradeId.BikeBaronHead, "upgrade_bikebaron_head", "Bike baron helmet", 200),
+			new Upgrade(upgradeId.BikeBaronBody, "upgrade_bikebaron_body", "Bike baron suit", 400),
+			new Upgrade(upgradeId.SteampunkHead, "upgrade_steampunk_head", "Steampunk hat", 250),
+			new Upgrade(upgradeId.SteampunkBody, "upgrade_steampunk_body", "Steampunk suit", 500)
+		}) {
+			u.Add(upgrade.id, upgrade);
+		}
 		return u;
 	}
 
 	static Dictionary<int, Goal> CreateGoals() {
 		Dictionary<int, Goal> g = new Dictionary<int, Goal>();
-		g.Add(1, new Goal(1, "Jump 10 times in one run", GoalType.Jumps, 10, 50, true));
-		g.Add(2, new Goal(2, "Land on 5 planets in one run", GoalType.Landings, 5, 75, true));
-		g.Add(3, new Goal(3, "Double jump 3 times", GoalType.DoubleJumps, 3, 100, false));
-		g.Add(4, new Goal(4, "Fly 100M in one run", GoalType.Distance, 100, 100, true));
-		g.Add(5, new Goal(5, "Fall 10 times", GoalType.Deaths, 10, 100, false));
-		g.Add(6, new Goal(6, "Jump 100 times", GoalType.Jumps, 100, 150, false));
-		g.Add(7, new Goal(7, "Land on 15 planets in one run", GoalType.Landings, 15, 200, true));
-		g.Add(8, new Goal(8, "Fly 300M in one run", GoalType.Distance, 300, 250, true));
-		g.Add(9, new Goal(9, "Triple jump 5 times", GoalType.TripleJumps, 5, 300, false));
-		g.Add(10, new Goal(10, "Land on 100 planets", GoalType.Landings, 100, 400, false));
-		g.Add(11, new Goal(11, "Fly 600M in one run", GoalType.Distance, 600, 500, true));
-		g.Add(12, new Goal(12, "Jump 500 times", GoalType.Jumps, 500, 1000, false));
+		foreach (Goal goal in new Goal[] {
+			new Goal(1, "Jump 10 times in one run", GoalType.Jumps, 10, 50, true),
+			new Goal(2, "Land on 5 planets in one run", GoalType.Landings, 5, 75, true),
+			new Goal(3, "Double jump 3 times", GoalType.DoubleJumps, 3, 100, false),
+			new Goal(4, "Fly 100M in one run", GoalType.Distance, 100, 100, true),
+			new Goal(5, "Fall 10 times", GoalType.Deaths, 10, 100, false),
+			new Goal(6, "Jump 100 times", GoalType.Jumps, 100, 150, false),
+			new Goal(7, "Land on 15 planets in one run", GoalType.Landings, 15, 200, true),
+			new Goal(8, "Fly 300M in one run", GoalType.Distance, 300, 250, true),
+			new Goal(9, "Triple jump 5 times", GoalType.TripleJumps, 5, 300, false),
+			new Goal(10, "Land on 100 planets", GoalType.Landings, 100, 400, false),
+			new Goal(11, "Fly 600M in one run", GoalType.Distance, 600, 500, true),
+			new Goal(12, "Jump 500 times", GoalType.Jumps, 500, 1000, false)
+		}) {
+			g.Add(goal.iconId, goal);
+		}
 		return g;
 	}
 

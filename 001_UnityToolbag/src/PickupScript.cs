@@ -20,6 +20,7 @@ public class PickupScript : MonoBehaviour {
 	private bool flying;
 	private float flightTimer;
 	private Vector3 flightStart;
+	private Transform counter;
 	private int value;
 
 	void Awake() {
@@ -31,7 +32,6 @@ public class PickupScript : MonoBehaviour {
 		if (!flying || GameState.Instance.pauseOn) return;
 
 		flightTimer += Time.deltaTime;
-		Transform counter = GameScript.UICamera.GetComponent<UIScript>().pickupsLabel.transform;
 		_trans.position = Vector3.Lerp(flightStart, new Vector3(counter.position.x, counter.position.y, flightStart.z), flightTimer / flightDuration);
 
 		if (flightTimer >= flightDuration) {
@@ -49,6 +49,7 @@ public class PickupScript : MonoBehaviour {
 		value = _value;
 		_trans.position = _uiPos;
 		flightStart = _uiPos;
+		counter = GameScript.UICamera.GetComponent<UIScript>().pickupsLabel.transform;
 		flightTimer = 0.0f;
 		flying = true;
 	}
