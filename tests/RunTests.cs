@@ -86,6 +86,13 @@ public class RunTests
 	}
 
 	[Fact]
+	public void AutojumpKeepsHoppingWhereTheLaunchHoldOutlastsTheTakeOffWindow()
+	{
+		Play.Run(seed: 10).Do("autojump on");
+		Play.Until(() => player.currentPlanetId == 4);
+	}
+
+	[Fact]
 	public void CollectedScrewScoresTimesTheMultiplierAndFliesToTheCounter()
 	{
 		Session session = Play.Run().Do("down", "frames 20", "up");

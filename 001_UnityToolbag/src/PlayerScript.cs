@@ -592,8 +592,8 @@ public class PlayerScript : MonoBehaviour {
 			
 			float distanceBetween = Vector2.Distance(playerPos, planetPos);
 			
-			//dont check for last jumped from planet, until one frame after atleast (instantly colliding with new planet otherwise)
-			bool checkIfJumpedFrom = (!isFlying && currentPlanetId == entry.Key) || (isFlying && Time.time-jumpStartTime < 0.1f);
+			//dont check for last jumped from planet, until one frame after atleast (instantly colliding with new planet otherwise), nor any planet while the jump is still held
+			bool checkIfJumpedFrom = (!isFlying && currentPlanetId == entry.Key) || (isFlying && Time.time-jumpStartTime < 0.1f) || startingJump;
 			
 			// Landing uses a plain distance test of scaled radii, not physics callbacks. A planet
 			// is touched when centre distance is below planetRadius*scale + playerRadius*scale.
