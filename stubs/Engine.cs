@@ -48,7 +48,6 @@ namespace UnityEngine
             builders.Clear(); prefabs.Clear(); messageCache.Clear();
             capture = null; building = false; removedSome = false;
             now = 0; frameCount = 0; fixedCount = 0; deltaTime = 1f / 60f;
-            screenWidth = 1024; screenHeight = 768;
             Input.Reset();
             PlayerPrefs.ResetAll();
             Random.Reseed(0);
@@ -72,9 +71,7 @@ namespace UnityEngine
 
         public static void Seed(int seed) => Random.Reseed(seed);
 
-        public static void SetScreen(int width, int height) { screenWidth = width; screenHeight = height; }
-
-        public static string PrefsPath { get => PlayerPrefs.path; set => PlayerPrefs.SetPath(value); }
+        public static string PrefsPath { set => PlayerPrefs.SetPath(value); }
 
         public static void MouseDown() => Input.FeedMouse(true);
         public static void MouseUp() => Input.FeedMouse(false);

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public enum TouchPhase { Began, Moved, Ended }
 
     public struct Touch
     {
@@ -12,25 +12,19 @@ namespace UnityEngine
         public Vector2 position;
     }
 
-    public enum KeyCode
-    {
-        None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
-        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-        UpArrow = 273, DownArrow, RightArrow, LeftArrow,
-    }
+    public enum KeyCode { Escape = 27 }
 
     public static class Input
     {
         internal static Vector3 mousePos = new Vector3(512, 384, 0), lastFramePos = new Vector3(512, 384, 0);
         internal static float wheel;
         internal static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
-        static bool held, down, up;
+        static bool down, up;
 
         internal static void FeedMouse(bool press)
         {
-            if (press) { held = true; down = true; }
-            else { held = false; up = true; }
+            if (press) down = true;
+            else up = true;
         }
 
         internal static void EndFrame()
@@ -44,14 +38,12 @@ namespace UnityEngine
         internal static void Reset()
         {
             EndFrame();
-            held = false;
             mousePos = lastFramePos = new Vector3(Screen.width / 2f, Screen.height / 2f, 0);
         }
 
         public static Vector3 mousePosition => mousePos;
         public static bool GetMouseButtonDown(int button) => button == 0 && down;
         public static bool GetMouseButtonUp(int button) => button == 0 && up;
-        public static bool GetMouseButton(int button) => button == 0 && held;
         public static bool GetKeyDown(KeyCode key) => keysDown.Contains(key);
 
         public static float GetAxis(string axisName)

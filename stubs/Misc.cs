@@ -10,9 +10,7 @@ namespace UnityEngine
     {
         public static float time => (float)Engine.now;
         public static float deltaTime => Engine.deltaTime;
-        public static float fixedDeltaTime => 0.02f;
         public static float timeScale => 1f;
-        public static int frameCount => Engine.frameCount;
     }
 
     public static class Random
@@ -30,7 +28,7 @@ namespace UnityEngine
         public static void Log(object message) => Console.Error.WriteLine(message?.ToString() ?? "Null");
     }
 
-    public enum RuntimePlatform { OSXEditor, OSXPlayer, WindowsPlayer, WindowsEditor, IPhonePlayer, Android, LinuxPlayer }
+    public enum RuntimePlatform { OSXEditor, IPhonePlayer, LinuxPlayer }
 
     public static class Application
     {
@@ -98,10 +96,7 @@ namespace UnityEngine
 
     public class Animator : Behaviour
     {
-        public List<string> triggers = new List<string>();
-        public string lastTrigger;
-
-        public void SetTrigger(string name) { triggers.Add(name); lastTrigger = name; }
+        public void SetTrigger(string name) { }
         public bool IsInTransition(int layerIndex) => false;
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) =>
             new AnimatorStateInfo { nameHash = StringToHash("Base Layer.Idle") };

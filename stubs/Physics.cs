@@ -8,7 +8,6 @@ namespace UnityEngine
     public class Collider : Component
     {
         public bool enabled = true;
-        public virtual Bounds bounds => new Bounds(transform.position, Vector3.zero);
         // Distance along the (unit) ray to where it enters this collider, or null when missed.
         internal virtual float? Hit(Vector3 o, Vector3 d) => null;
     }
@@ -26,8 +25,6 @@ namespace UnityEngine
                 return radius * Mathf.Max(Mathf.Abs(s.x), Mathf.Abs(s.y), Mathf.Abs(s.z));
             }
         }
-
-        public override Bounds bounds => new Bounds(transform.TransformPoint(center), Vector3.one * (2 * WorldRadius));
 
         internal override float? Hit(Vector3 o, Vector3 d)
         {
@@ -47,7 +44,7 @@ namespace UnityEngine
         public Vector3 center = Vector3.zero;
         public Vector3 size = Vector3.one;
 
-        public override Bounds bounds
+        public Bounds bounds
         {
             get
             {
@@ -85,15 +82,12 @@ namespace UnityEngine
     {
         public Vector3 origin, direction;
         public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction.normalized; }
-        public Vector3 GetPoint(float distance) => origin + direction * distance;
     }
 
     public struct RaycastHit
     {
         public Collider collider { get; internal set; }
-        public Vector3 point { get; internal set; }
         public float distance { get; internal set; }
-        public Transform transform => collider?.transform;
     }
 
     public static class Physics
@@ -115,7 +109,7 @@ namespace UnityEngine
                 if (go.destroyed || go.isPrefab || !go.activeInHierarchy) continue;
                 foreach (Component c in go.components)
                     if (c is Collider col && col.enabled && col.Hit(ray.origin, d) is float t)
-                        hits.Add(new RaycastHit { collider = col, distance = t, point = ray.origin + d * t });
+                        hits.Add(new RaycastHit { collider = col, distance = t });
             }
             return hits.OrderBy(h => h.distance).ToArray();
         }

@@ -14,12 +14,8 @@ namespace UnityEngine
 
         public static int GetInt(string key, int defaultValue = 0) => values.TryGetValue(key, out var v) && v is int i ? i : defaultValue;
         public static float GetFloat(string key, float defaultValue = 0f) => values.TryGetValue(key, out var v) && v is float f ? f : defaultValue;
-        public static string GetString(string key, string defaultValue = "") => values.TryGetValue(key, out var v) && v is string s ? s : defaultValue;
         public static void SetInt(string key, int value) => values[key] = value;
         public static void SetFloat(string key, float value) => values[key] = value;
-        public static void SetString(string key, string value) => values[key] = value ?? "";
-        public static bool HasKey(string key) => values.ContainsKey(key);
-        public static void DeleteAll() => values.Clear();
 
         public static void Save()
         {
@@ -30,9 +26,8 @@ namespace UnityEngine
             foreach (string k in keys)
             {
                 object v = values[k];
-                string type = v is int ? "i" : v is float ? "f" : "s";
-                string text = v is int i ? i.ToString(CultureInfo.InvariantCulture)
-                    : v is float f ? f.ToString("R", CultureInfo.InvariantCulture) : Escape((string)v);
+                string type = v is int ? "i" : "f";
+                string text = v is int i ? i.ToString(CultureInfo.InvariantCulture) : ((float)v).ToString("R", CultureInfo.InvariantCulture);
                 sb.Append(type).Append('\t').Append(Escape(k)).Append('\t').Append(text).Append('\n');
             }
             File.WriteAllText(path, sb.ToString());
@@ -54,7 +49,6 @@ namespace UnityEngine
                 {
                     case "i": if (int.TryParse(parts[2], NumberStyles.Integer, CultureInfo.InvariantCulture, out int i)) values[key] = i; break;
                     case "f": if (float.TryParse(parts[2], NumberStyles.Float, CultureInfo.InvariantCulture, out float f)) values[key] = f; break;
-                    case "s": values[key] = Unescape(parts[2]); break;
                 }
             }
         }

@@ -1,7 +1,5 @@
 // Stand-in for the engine's rendering components and assets: Renderer and its kinds, Material,
 // Sprite, Mesh, MeshFilter, ParticleSystem. Nothing is drawn; they only hold state and bounds.
-using System.Collections.Generic;
-
 namespace UnityEngine
 {
     public class Renderer : Component
@@ -11,11 +9,7 @@ namespace UnityEngine
         public string sortingLayerName = "Default";
         public int sortingOrder;
 
-        public Material material
-        {
-            get => _material ??= new Material();
-            set => _material = value;
-        }
+        public Material material => _material ??= new Material();
 
         public virtual Bounds bounds => new Bounds(transform.position, Vector3.zero);
     }
@@ -38,7 +32,6 @@ namespace UnityEngine
     }
 
     public class MeshRenderer : Renderer { }
-    public class ParticleSystemRenderer : Renderer { }
 
     public class TrailRenderer : Renderer
     {
@@ -47,12 +40,9 @@ namespace UnityEngine
 
     public class Material : Object
     {
-        readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
         public Vector2 mainTextureOffset;
 
-        public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
-        public void SetColor(string propertyName, Color value) => colors[propertyName] = value;
-        public Color GetColor(string propertyName) => colors.TryGetValue(propertyName, out var c) ? c : Color.white;
+        public void SetColor(string propertyName, Color value) { }
     }
 
     public class Sprite : Object
@@ -70,15 +60,11 @@ namespace UnityEngine
     public class MeshFilter : Component
     {
         Mesh _mesh;
-        public Mesh mesh
+        public Mesh mesh => _mesh ??= new Mesh
         {
-            get => _mesh ??= new Mesh
-            {
-                name = "Quad",
-                vertices = new[] { new Vector3(-0.5f, -0.5f, 0), new Vector3(0.5f, -0.5f, 0), new Vector3(-0.5f, 0.5f, 0), new Vector3(0.5f, 0.5f, 0) }
-            };
-            set => _mesh = value;
-        }
+            name = "Quad",
+            vertices = new[] { new Vector3(-0.5f, -0.5f, 0), new Vector3(0.5f, -0.5f, 0), new Vector3(-0.5f, 0.5f, 0), new Vector3(0.5f, 0.5f, 0) }
+        };
     }
 
     public class ParticleSystem : Component

@@ -1,13 +1,12 @@
 // Stand-in for the engine's Transform: parent/child hierarchy with local and world position,
 // rotation and scale (parent TRS composed, rotation ignored for scale), Translate/Rotate, Space.
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
     public enum Space { World, Self }
 
-    public class Transform : Component, IEnumerable<Transform>
+    public class Transform : Component
     {
         internal Transform parentRaw;
         internal readonly List<Transform> children = new List<Transform>();
@@ -57,9 +56,6 @@ namespace UnityEngine
             set => localRotation = parentRaw is null ? value : Quaternion.Inverse(parentRaw.rotation) * value;
         }
 
-        public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
-        public Vector3 localEulerAngles { get => localRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
-
         public Vector3 TransformPoint(Vector3 p) => position + rotation * Vector3.Scale(lossyScale, p);
         public Vector3 InverseTransformPoint(Vector3 p) => Divide(Quaternion.Inverse(rotation) * (p - position), lossyScale);
 
@@ -79,8 +75,5 @@ namespace UnityEngine
             for (Transform t = this; t is object; t = t.parentRaw) if (ReferenceEquals(t, p)) return true;
             return false;
         }
-
-        public IEnumerator<Transform> GetEnumerator() => ((IEnumerable<Transform>)children.ToArray()).GetEnumerator();
-        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
 }

@@ -62,7 +62,7 @@ public class LevelTests
 		Assert.True(arc[0].score >= 2);
 		Vector3 previous = Vector3.zero;
 		foreach (PickupScript pickup in arc) {
-			Assert.True(Play.Distance(previous, pickup.transform.position) >= (previous == Vector3.zero ? 78 : 65));
+			Assert.True(Play.Distance(previous, pickup.transform.position) >= (previous.x == 0 && previous.y == 0 ? 78 : 65));
 			previous = pickup.transform.position;
 		}
 		Assert.True(Play.Distance(previous, end) >= 70);

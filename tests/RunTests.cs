@@ -194,13 +194,14 @@ public class RunTests
 		Vector3[] before = { player.transform.position, creature.position, fire.transform.position };
 
 		session.Do("frames 60", "down 100 100", "up 100 100");
-		Assert.Equal(before, new[] { player.transform.position, creature.position, fire.transform.position });
+		Vector3[] after = { player.transform.position, creature.position, fire.transform.position };
+		for (int i = 0; i < 3; i++) Assert.Equal(0, Play.Distance(before[i], after[i]));
 		Assert.False(player.isPreparingToFly);
 
 		session.Do("tap ResumeButton", "frames 10");
 		Assert.False(Play.State.pauseOn);
-		Assert.NotEqual(before[0], player.transform.position);
-		Assert.NotEqual(before[1], creature.position);
-		Assert.NotEqual(before[2], fire.transform.position);
+		Assert.NotEqual(0, Play.Distance(before[0], player.transform.position));
+		Assert.NotEqual(0, Play.Distance(before[1], creature.position));
+		Assert.NotEqual(0, Play.Distance(before[2], fire.transform.position));
 	}
 }

@@ -24,9 +24,9 @@ public class WorldTests
 
 		Assert.Equal(-0.03f * GameScript.MainCamera.transform.position.x, layer.localPosition.x, 1);
 		Assert.True(layer.localPosition.x < before[0].x - 5);
-		Assert.NotEqual(before[1], star.position);
-		Assert.NotEqual(before[2], debris.localPosition);
-		Assert.NotEqual(before[3], creature.position);
+		Assert.NotEqual(0, Play.Distance(before[1], star.position));
+		Assert.NotEqual(0, Play.Distance(before[2], debris.localPosition));
+		Assert.NotEqual(0, Play.Distance(before[3], creature.position));
 		float height = Play.Distance(creature.position, planet.transform.position) - planet.size;
 		Assert.InRange(height, 0, 100);
 	}
@@ -43,7 +43,7 @@ public class WorldTests
 		Mesh scream = Play.Find("ScreamLabel").GetComponent<MeshFilter>().mesh;
 		Vector3 vertex = scream.vertices[0];
 		session.Do("frames 10");
-		Assert.NotEqual(vertex, scream.vertices[0]);
+		Assert.NotEqual(0, Play.Distance(vertex, scream.vertices[0]));
 		Play.Until(() => Engine.Objects.Any(o => o.name == "StarUI") && Engine.Objects.Any(o => o.name == "PickupCollider"));
 
 		session.Do("tap retryButton", "frames 30");
