@@ -95,7 +95,7 @@ namespace UnityEngine
 
             foreach (MonoBehaviour b in behaviours.ToArray())
             {
-                if (b.destroyed || !b.awake || b.started || !b.enabled || !b.gameObject.activeInHierarchy) continue;
+                if (b.destroyed || !b.awake || b.started || !b.gameObject.activeInHierarchy) continue;
                 b.started = true;
                 if (Call(b, Msg.Start) is IEnumerator routine) StartCoroutine(b, routine, "Start");
             }
@@ -146,7 +146,7 @@ namespace UnityEngine
         {
             foreach (MonoBehaviour b in behaviours.ToArray())
             {
-                if (b.destroyed || !b.started || !b.enabled || !b.gameObject.activeInHierarchy) continue;
+                if (b.destroyed || !b.started || !b.gameObject.activeInHierarchy) continue;
                 Call(b, msg);
             }
         }
@@ -166,7 +166,7 @@ namespace UnityEngine
             if (!building && !go.isPrefab && go.activeInHierarchy) Wake(b);
         }
 
-        // Awake once, then OnEnable if the behaviour is enabled on an active object.
+        // Awake once, then OnEnable if the behaviour's object is active.
         static void Wake(MonoBehaviour b)
         {
             if (!b.awake)
@@ -177,10 +177,10 @@ namespace UnityEngine
             Refresh(b);
         }
 
-        // Delivers OnEnable/OnDisable when the behaviour's effective enabled state changed.
+        // Delivers OnEnable/OnDisable when the behaviour's object became active or inactive.
         internal static void Refresh(MonoBehaviour b)
         {
-            bool want = b.awake && !b.destroyed && b.enabled && b.gameObject.activeInHierarchy;
+            bool want = b.awake && !b.destroyed && b.gameObject.activeInHierarchy;
             if (want == b.live) return;
             b.live = want;
             Call(b, want ? Msg.OnEnable : Msg.OnDisable);

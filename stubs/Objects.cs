@@ -131,10 +131,7 @@ namespace UnityEngine
         public Renderer renderer => GetComponent<Renderer>();
     }
 
-    public class Behaviour : Component
-    {
-        public bool enabled { get; } = true;
-    }
+    public class Behaviour : Component { }
 
     public class MonoBehaviour : Behaviour
     {
