@@ -37,7 +37,7 @@ public class HealthBar : MonoBehaviour {
 		float offset = 0;
 		// Only half the texture width is used for the sweep: a full bar (v = 1) shifts the offset
 		// by 0.5, and larger values clamp there.
-		offset = Mathf.Clamp01(v/2);
+		offset = Mathf.Clamp01(v)/2;
 		renderer.material.mainTextureOffset = new Vector2(offset, 0);
 	}
 	

@@ -309,11 +309,13 @@ public class PauseScreenScript : MonoBehaviour
 		}
 		// A row animates open only if its slot holds a goal, its icon renderer is on and it is
 		// still collapsed. A row already at full height is left alone.
+		bool animating = false;
 		if (_id == 0 && GameState.Instance.active_goals[0]>=0 && Goal1Icon.GetComponent<SpriteRenderer>().enabled)
 		{
 			if (Goal1Icon.transform.localScale.y < 1.0f)
 			{
 				StartCoroutine(animateShowGoal(0, _last));
+				animating = true;
 			}	
 		}
 		if (_id == 1 && GameState.Instance.active_goals[1]>=0 && Goal2Icon.GetComponent<SpriteRenderer>().enabled)
@@ -321,6 +323,7 @@ public class PauseScreenScript : MonoBehaviour
 			if (Goal2Icon.transform.localScale.y < 1.0f)
 			{
 				StartCoroutine(animateShowGoal(1, _last));
+				animating = true;
 			}	
 		}
 		if (_id == 2 && GameState.Instance.active_goals[2]>=0 && Goal3Icon.GetComponent<SpriteRenderer>().enabled)
@@ -328,12 +331,12 @@ public class PauseScreenScript : MonoBehaviour
 			if (Goal3Icon.transform.localScale.y < 1.0f)
 			{
 				StartCoroutine(animateShowGoal(2, _last));
+				animating = true;
 			}	
 		}
 		
-		// This runs whether or not a row animation started, so the claim always ends here. If an
-		// animation did start, the same reset runs again when it finishes.
-		if (_last)
+		// If a row animation started, the claim ends when it finishes; otherwise it ends here.
+		if (_last && !animating)
 		{
 			GameState.claimingReward = false;
 			GameState.Instance.defragmentGoals();

@@ -97,6 +97,7 @@ public class ShopItemScript : MonoBehaviour
 			}
 			
 			highlighted = false;
+			highlight.gameObject.SetActive (highlighted);
 		}
 		
 		if (Input.GetAxis ("Mouse X") != 0 || Input.GetAxis ("Mouse Y") != 0 || (Input.touchCount > 0 && Input.GetTouch (0).phase == TouchPhase.Moved)) {
