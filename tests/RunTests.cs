@@ -143,6 +143,9 @@ public class RunTests
 		Session session = LandOnFirstPlanet();
 		Play.Until(() => Mathf.Abs(OrbitAngle() + Mathf.PI / 2) < 0.2f);
 		session.Do("down", "frames 2", "up");
+		Play.Until(() => player.isGoingToDie);
+		session.Do("down", "up");
+		Assert.True(player.velocity.y < 0);
 		Play.Until(() => player.isDead);
 		Assert.True(Play.State.deadPauseOn);
 		Play.Until(() => Play.State.gameOverOn && !GameState.waitTillNextDialogUp);

@@ -86,13 +86,20 @@ public class ShopTests
 		Session session = OpenShop(10000);
 		Transform list = Play.UI.spaceshipScreen.upgradesList;
 
+		// The list follows the pointer, then carries on at 90% of the drag's speed either way.
 		Tap(session, upgradeId.FasterJump, 40);
 		Assert.False(GameState.upgrades[upgradeId.FasterJump].purchased);
-		Assert.Equal(40, list.localPosition.y, 1);
+		Assert.Equal(40 + 36, list.localPosition.y, 1);
+		float top = GameState.upgrades.Count * 23f - 154f;
+		session.Do("frames 300");
+		Assert.Equal(top, list.localPosition.y, 1);
+		Tap(session, upgradeId.FasterJump, -40);
+		Assert.Equal(top - 76, list.localPosition.y, 1);
 
-		session.Do("wheel -5");
+		session.Do("frames 300", "wheel -5");
 		Assert.True(list.localPosition.y > 80);
 
+		session.Do("frames 300");
 		Tap(session, upgradeId.FasterJump, 1);
 		Assert.True(GameState.upgrades[upgradeId.FasterJump].purchased);
 	}

@@ -14,6 +14,18 @@ public class StartTests
 		Assert.Contains("IntroPanel07", Session.ScreenText());
 		Assert.False(GameScript.mainPlanet.activeSelf);
 
+		// The long shakes of panels 5 and 6, cut short, leave the viewport where it was.
+		IntroPanel05Script five = Play.Find("IntroPanel05").GetComponent<IntroPanel05Script>();
+		IntroPanel06Script six = Play.Find("IntroPanel06").GetComponent<IntroPanel06Script>();
+		five.ShakeCamera();
+		six.ShakeCamera();
+		session.Do("frames 10");
+		Assert.NotEqual(0, five.camera.rect.x + six.camera.rect.y);
+		five.StopCameraShake();
+		six.StopCameraShake();
+		Assert.Equal(new Rect(0, 0, 1, 1), five.camera.rect);
+		Assert.Equal(new Rect(0, 0, 1, 1), six.camera.rect);
+
 		session.Do(skip, "frames 5");
 
 		Assert.True(GameScript.introCam == null);

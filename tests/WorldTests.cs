@@ -12,6 +12,10 @@ public class WorldTests
 		planet.planetType = PlanetType.Orange;
 		GameScript.AddMonsters(planet);
 		Transform creature = GameScript.bunnies.Values.Last().transform;
+		BunnyScript metal = ((GameObject)Object.Instantiate(Resources.Load("CreatureOne"), planet.transform.position, Quaternion.identity)).GetComponent<BunnyScript>();
+		metal.type = CreatureType.Metal;
+		metal.rotationRadius = 50;
+		GameScript.mainPlanet.transform.position += new Vector3(0, 0, 1);
 		Transform layer = Play.Find("b01").transform;
 		Transform star = Play.Find("Star").transform;
 		Transform debris = Play.Find("debris0").transform;
@@ -29,6 +33,12 @@ public class WorldTests
 		Assert.NotEqual(0, Play.Distance(before[3], creature.position));
 		float height = Play.Distance(creature.position, planet.transform.position) - planet.size;
 		Assert.InRange(height, 0, 100);
+		Assert.Equal(0, debris.localPosition.z);
+
+		// A metal creature bobs within a unit either side of its orbit.
+		float[] heights = new float[120];
+		for (int i = 0; i < heights.Length; i++, Engine.Frame()) heights[i] = Play.Distance(metal.transform.position, metal.rotationCentre);
+		Assert.InRange(heights.Max() - heights.Min(), 1, 2.01f);
 	}
 
 	[Fact]

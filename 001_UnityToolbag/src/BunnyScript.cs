@@ -172,9 +172,9 @@ public class BunnyScript : MonoBehaviour {
 			Vector2 normalVector = new Vector2(toX, toY);
 
 			normalVector = normalVector.normalized;
-			// Adds an offset of up to ±1 unit along the outward normal, giving a bob on top of the
-			// orbit.
-			normalVector *= Mathf.Sin(Time.time*speed + animationOffset);
+			// Moves the creature along the outward normal to within ±1 unit of its surface radius,
+			// giving a bob on top of the orbit.
+			normalVector *= rotationRadius + bunnySize*bunnyRadius + Mathf.Sin(Time.time*speed + animationOffset) - new Vector2(toX, toY).magnitude;
 
 			float theta = -Mathf.Rad2Deg * Mathf.Atan2( toX , toY);
 			
@@ -194,7 +194,7 @@ public class BunnyScript : MonoBehaviour {
 			Vector2 normalVector = new Vector2(toX, toY);
 			
 			normalVector = normalVector.normalized;
-			normalVector *= Mathf.Sin(Time.time*speed + animationOffset);
+			normalVector *= rotationRadius + bunnySize*bunnyRadius + Mathf.Sin(Time.time*speed + animationOffset) - new Vector2(toX, toY).magnitude;
 
 			float theta = -Mathf.Rad2Deg * Mathf.Atan2( toX , toY);
 			
@@ -225,9 +225,12 @@ public class BunnyScript : MonoBehaviour {
 	}
 	
 	public void setVisible(bool _visible, bool force) {
-		// Calls made before Start are ignored, so the force call at the end of Start applies the
-		// stored flag.
-		if (!initialised) return;
+		// Calls made before Start only store the flag, so the force call at the end of Start
+		// applies it.
+		if (!initialised) {
+			visible = _visible;
+			return;
+		}
 		
 		if (visible != _visible || force) {
 			visible = _visible;

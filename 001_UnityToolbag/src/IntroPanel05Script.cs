@@ -66,10 +66,10 @@ public class IntroPanel05Script : MonoBehaviour {
 	/// </summary>
 
 	public void StopCameraShake(){
-		// Update skips its body once isShaking is false, so the viewport keeps its last offset
-		// rather than being reset.
+		// Update skips its body once isShaking is false, so the viewport is reset here.
 		isShaking = false;
 		shakeTimer = 0;
 		shakeDuration = 0;
+		gameObject.camera.rect = new Rect(0f, 0f, 1f,1f);
 	}
 }

@@ -40,7 +40,7 @@ public class MainPlanetScript : MonoBehaviour {
 			float yyy = x0 * sinb + y0 * cosb;
 		
 			//apply rotation
-			aTrans.localPosition = new Vector3(xxx + rotationCentre.x, yyy + rotationCentre.y, aTrans.position.z);
+			aTrans.localPosition = new Vector3(xxx + rotationCentre.x, yyy + rotationCentre.y, aTrans.localPosition.z);
 			// The spin is separate from the orbit: 5 to 20 times 5 gives 25 to 100 degrees per
 			// second.
 			aTrans.localRotation = Quaternion.Euler(new Vector3(0, 0, aTrans.localRotation.eulerAngles.z - (speed[i] * 5.0f * Time.deltaTime)));

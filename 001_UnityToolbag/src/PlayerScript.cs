@@ -970,9 +970,9 @@ public class PlayerScript : MonoBehaviour {
 	
 	public void JumpAgain()
 	{
-		// A re-jump is allowed once per flight, or twice with the triple jump upgrade. Both reset
-		// on landing.
-		if (isFlying && (!doubleJumped || (GameState.upgrades[upgradeId.TripleJump].equipped && !tripleJumped)))
+		// A re-jump is allowed once per flight, or twice with the triple jump upgrade, and not
+		// once the fall or death has begun. Both reset on landing.
+		if (isFlying && !isDead && !isGoingToDie && (!doubleJumped || (GameState.upgrades[upgradeId.TripleJump].equipped && !tripleJumped)))
 		{
             if (!doubleJumped) doubleJumped = true;
             else if (!tripleJumped) tripleJumped = true;

@@ -216,9 +216,9 @@ public class SpaceshipScreenScript : MonoBehaviour
 				
 				dragStart = ray.origin;
 				
-				// Only deltas above 3 set listMoved and start inertia at 60 × delta per second.
-				// Smaller deltas, including every negative one, stop the inertia.
-				if (deltaVelocity > 3) {
+				// Only deltas above 3 either way set listMoved and start inertia at 60 × delta per
+				// second. Smaller deltas stop the inertia.
+				if (Mathf.Abs(deltaVelocity) > 3) {
 					listMoved = true;
 					
 					listVelocity = deltaVelocity * 60;
@@ -232,12 +232,12 @@ public class SpaceshipScreenScript : MonoBehaviour
 		
 		if (Input.GetMouseButtonUp (0) || (Input.touchCount > 0 && Input.GetTouch(0).phase == TouchPhase.Ended)) {
 			
-			if (GameState.Instance.dialogOn) {
-				return;
-			}
-			
 			if (draggingList) {
 				draggingList = false;
+			}
+			
+			if (GameState.Instance.dialogOn) {
+				return;
 			}
 		}
 		
