@@ -86,17 +86,17 @@ public class GameOverScreenScript : MonoBehaviour
                 float rand = Random.Range(0f, 1f);
                 if (rand > 0.7f)
                 {
-                    pickupCollider.GetComponent<SpriteRenderer>().sprite = (Sprite)Resources.Load<Sprite>(GameState.Instance.pickupAtlasPath + "pickup_screw_gold4");
+                    pickupCollider.GetComponent<SpriteRenderer>().sprite = Resources.Load<Sprite>(GameState.Instance.pickupAtlasPath + "pickup_screw_gold4");
                     pickupCollider.audio.clip = player.boltGoldSfx;
                 }
                 else if (rand > 0.5f)
                 {
-                    pickupCollider.GetComponent<SpriteRenderer>().sprite = (Sprite)Resources.Load<Sprite>(GameState.Instance.pickupAtlasPath + "pickup_cog_01");
+                    pickupCollider.GetComponent<SpriteRenderer>().sprite = Resources.Load<Sprite>(GameState.Instance.pickupAtlasPath + "pickup_cog_01");
                     pickupCollider.audio.clip = player.boltNutSfx;
                 }
                 else
                 {
-                    pickupCollider.GetComponent<SpriteRenderer>().sprite = (Sprite)Resources.Load<Sprite>(GameState.Instance.pickupAtlasPath + "pickup_screw_blue4");
+                    pickupCollider.GetComponent<SpriteRenderer>().sprite = Resources.Load<Sprite>(GameState.Instance.pickupAtlasPath + "pickup_screw_blue4");
                     pickupCollider.audio.clip = player.boltSfx;
                 }
                 float scale = 7 + Random.value * 3;

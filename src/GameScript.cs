@@ -758,7 +758,7 @@ public class GameScript : MonoBehaviour {
 
 			// Intensity grows by 1 for each full cycle of four sectors, for example planetNumber
 			// 1000 gives 2.0.
-			float intensity = 1.0f + ((float)planetNumber / (sectorMaxWidth * 4));
+			float intensity = 1.0f + (planetNumber / (sectorMaxWidth * 4));
 
 			bool addUpDownFireBall = false;
 			bool switchRotation = false;

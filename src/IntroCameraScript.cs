@@ -35,7 +35,7 @@ public class IntroCameraScript : MonoBehaviour {
 		
 		// Height-to-width ratio, e.g. 640/1136 ≈ 0.563 on a landscape screen. Dividing by it below
 		// widens the background to match the screen's aspect.
-		float deviceScreenRatio = ((float)Screen.height/(float)Screen.width);
+		float deviceScreenRatio = ((float)Screen.height/Screen.width);
 		
 		// Both axes get 10% extra. With a y scale of 1, y becomes 1.1 and x becomes 1.1/0.563 ≈
 		// 1.95.
@@ -64,7 +64,7 @@ public class IntroCameraScript : MonoBehaviour {
 		cam_scale = Screen.height / (camera.orthographicSize*2);
 		
 		// Puts the skip label 10 pixels inside the right edge, converted to world units.
-		tapToSkip.localPosition = new Vector3( (float)Screen.width*0.5f/cam_scale - 10/cam_scale, tapToSkip.position.y, tapToSkip.position.z );
+		tapToSkip.localPosition = new Vector3( Screen.width*0.5f/cam_scale - 10/cam_scale, tapToSkip.position.y, tapToSkip.position.z );
 		
 	}
 	

@@ -521,7 +521,7 @@ public class PauseScreenScript : MonoBehaviour
 		GoalsCountLabel.GetComponent<tk2dTextMesh>().text = GameState.completedGoalsCount+"/"+GameState.goals.Count+" goals completed";
 		// Bar width is the completed fraction of 170 and the height stays 20, e.g. 6 of 12 goals
 		// gives 85. With an empty goal list the float division gives NaN.
-		GoalsProgress.transform.localScale = new Vector3((float)(GameState.completedGoalsCount)/(float)(GameState.goals.Count)*170.0f, 20.0f, 1.0f);
+		GoalsProgress.transform.localScale = new Vector3((float)GameState.completedGoalsCount/GameState.goals.Count*170.0f, 20.0f, 1.0f);
 		
 		// While a claim or a completed goal is pending, the panel switch is left to ShowGoal. The
 		// finished flag is set on every call once all goals are done.

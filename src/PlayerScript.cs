@@ -520,7 +520,7 @@ public class PlayerScript : MonoBehaviour {
 					{
 						// Bolt pitch rises with progress through the quota, from 1.0 up to 1.15 on
 						// the last one before completion.
-						float pitchTmp = 1.0f + ((float) pickupsCollected)/((float) pickupsToCollect)*0.15f;
+						float pitchTmp = 1.0f + ((float) pickupsCollected)/pickupsToCollect*0.15f;
 						if (tmpPickupScript.score == 10) GameState.PlayClipAtPoint(boltGoldSfx, new Vector3(pickupPos.x, pickupPos.y, _trans.position.z), 1.0f, 0.5f);
 						else if (tmpPickupScript.score == 2) GameState.PlayClipAtPoint(boltNutSfx, new Vector3(pickupPos.x, pickupPos.y, _trans.position.z), pitchTmp, 0.5f);
 						else GameState.PlayClipAtPoint(boltSfx, new Vector3(pickupPos.x, pickupPos.y, _trans.position.z), pitchTmp, 0.5f);
@@ -559,7 +559,7 @@ public class PlayerScript : MonoBehaviour {
 					tmpPickupScript.setSortingLayer("UI", 0, 11, pos, Mathf.CeilToInt(tmpPickupScript.score*multiplier), tmpPickupScript.score);
 					// Recorded for later comparison with distance; it is stored as a distance
 					// unit, not a position.
-					lastPickupDistance = (float) currentDistance;
+					lastPickupDistance = currentDistance;
 				}
 			}
 			else
@@ -738,7 +738,7 @@ public class PlayerScript : MonoBehaviour {
 				GameState.Instance.bestEverDistance = tmpScore;	
 				// The leaderboard is reported only when the best distance improves and the user is
 				// signed in; the callback result is ignored.
-				if (Social.localUser.authenticated) Social.ReportScore((long) GameState.Instance.bestEverDistance, "beyondgravity.distance", success => {});	 
+				if (Social.localUser.authenticated) Social.ReportScore(GameState.Instance.bestEverDistance, "beyondgravity.distance", success => {});	 
 			}
 		}
 	}
@@ -895,7 +895,7 @@ public class PlayerScript : MonoBehaviour {
 			jumpSpeed = 3.0f;
 			
 			// The charge timer disc is centred on the planet and scaled to 90% of its size.
-			jumpTimer.transform.position = (Vector3) rotationCentre;
+			jumpTimer.transform.position = rotationCentre;
 			
 			float planetSize = GameScript.planets[currentPlanetId].GetComponent<PlanetScript>().size;
 			jumpTimer.transform.localScale = new Vector3(planetSize*0.9f, planetSize*0.9f, planetSize*0.9f);
