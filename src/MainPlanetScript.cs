@@ -30,7 +30,7 @@ public class MainPlanetScript : MonoBehaviour {
 			
 			// Converts degrees to radians. The negative sign makes the orbit run clockwise at 10
 			// degrees per second.
-			float beta = -Time.deltaTime * 0.0174532925f * w;
+			float beta = -Time.deltaTime * Mathf.Deg2Rad * w;
 			
 			float cosb = Mathf.Cos(beta);
 			float sinb = Mathf.Sin(beta);

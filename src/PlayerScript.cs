@@ -642,7 +642,7 @@ public class PlayerScript : MonoBehaviour {
 					bestTrail.GetComponent<SpriteRenderer>().enabled = true;
 					Vector2 jumpDir = new Vector2(Mathf.Cos(optimalJumpAngle), Mathf.Sin(optimalJumpAngle));
 					bestTrail.transform.position = new Vector3(rotationCentre.x + (jumpDir.x)*(rotationRadius + 45.0f), rotationCentre.y + (jumpDir.y)*(rotationRadius + 45.0f), 0.0f);
-					bestTrail.transform.rotation = Quaternion.Euler(0.0f, 0.0f, 57.2957795f*optimalJumpAngle - 90.0f);
+					bestTrail.transform.rotation = Quaternion.Euler(0.0f, 0.0f, Mathf.Rad2Deg*optimalJumpAngle - 90.0f);
 				}
 				else
 				{
@@ -799,8 +799,8 @@ public class PlayerScript : MonoBehaviour {
 				
 				float angle = Mathf.Atan2(y1, x1);
 				// Atan2(x, y) gives the angle from straight up, so the character stands along the
-				// surface normal. 57.2957795 converts radians to degrees.
-				float degs = -57.2957795f*Mathf.Atan2(x1, y1);
+				// surface normal.
+				float degs = -Mathf.Rad2Deg*Mathf.Atan2(x1, y1);
 				
 				transform.position = new Vector3(x1 + rotationCentre.x, y1 + rotationCentre.y, transform.position.z);
 				_trans.localRotation = Quaternion.Euler (new Vector3(0.0f, 0.0f, degs));
@@ -819,7 +819,7 @@ public class PlayerScript : MonoBehaviour {
 			}
 			else if (!startingJump)
 			{
-				float degs = -57.2957795f*Mathf.Atan2(velocity.x, velocity.y);
+				float degs = -Mathf.Rad2Deg*Mathf.Atan2(velocity.x, velocity.y);
 				_trans.localRotation = Quaternion.Euler (new Vector3(0.0f, 0.0f, degs));	
 			}
 		}
@@ -957,7 +957,7 @@ public class PlayerScript : MonoBehaviour {
 				// surface.
 				Vector2 jumpDir = new Vector2(Mathf.Cos(nextPlanetOptimalAngle), Mathf.Sin(nextPlanetOptimalAngle));
 				bestTrail.transform.position = new Vector3(nextPlanetPosition.x + (jumpDir.x)*(nextPlanetRadius + 45.0f), nextPlanetPosition.y + (jumpDir.y)*(nextPlanetRadius + 45.0f), 0.0f);
-				bestTrail.transform.rotation = Quaternion.Euler(0.0f, 0.0f, 57.2957795f*nextPlanetOptimalAngle - 90.0f);
+				bestTrail.transform.rotation = Quaternion.Euler(0.0f, 0.0f, Mathf.Rad2Deg*nextPlanetOptimalAngle - 90.0f);
 			}
 			else
 			{
@@ -1046,7 +1046,7 @@ public class PlayerScript : MonoBehaviour {
 		float y0 = transform.position.y - rotationCentre.y;
 		float x1 = x0 * cosinus - y0 * sinus;
 		float y1 = x0 * sinus + y0 * cosinus;
-		float degs = -57.2957795f*Mathf.Atan2(x1, y1);
+		float degs = -Mathf.Rad2Deg*Mathf.Atan2(x1, y1);
 		
 		transform.position = new Vector3(x1 + rotationCentre.x, y1 + rotationCentre.y, transform.position.z);
 		transform.localRotation = Quaternion.Euler (new Vector3(0.0f, 0.0f, degs));
