@@ -78,16 +78,14 @@ public class BunnyScript : MonoBehaviour {
 		
 		float randomRot = Random.Range(0f, 2 * Mathf.PI);
 		
-		// The names are swapped, but the rotation below is still a valid 2D rotation, since
-		// sin/cos only pick the angle direction.
-		float cosine = Mathf.Sin(randomRot);
-		float sine = Mathf.Cos(randomRot);
+		float sine = Mathf.Sin(randomRot);
+		float cosine = Mathf.Cos(randomRot);
 		
 		float tx = _trans.position.x - rotationCentre.x;
 		float ty = _trans.position.y - rotationCentre.y;
 
-		float toX = (tx * sine) - (ty * cosine);
-		float toY = (tx * cosine) + (ty * sine);
+		float toX = (tx * cosine) - (ty * sine);
+		float toY = (tx * sine) + (ty * cosine);
 		
 		// Atan2(x, y) measures the angle from the up axis, so the sprite's up stays pointing away
 		// from the centre.
@@ -112,14 +110,14 @@ public class BunnyScript : MonoBehaviour {
 			if (!jumping) {
 				
 				if (canRotate) {
-					float cosine = Mathf.Sin(-Time.deltaTime*Mathf.Deg2Rad * rotationSpeed);
-					float sine = Mathf.Cos(-Time.deltaTime*Mathf.Deg2Rad * rotationSpeed);
+					float sine = Mathf.Sin(-Time.deltaTime*Mathf.Deg2Rad * rotationSpeed);
+					float cosine = Mathf.Cos(-Time.deltaTime*Mathf.Deg2Rad * rotationSpeed);
 
 					float tx = _trans.position.x - rotationCentre.x;
 					float ty = _trans.position.y - rotationCentre.y;
 
-					float toX = (tx * sine) - (ty * cosine);
-					float toY = (tx * cosine) + (ty * sine);
+					float toX = (tx * cosine) - (ty * sine);
+					float toY = (tx * sine) + (ty * cosine);
 					
 					float theta = -Mathf.Rad2Deg * Mathf.Atan2(toX , toY);
 					
@@ -160,14 +158,14 @@ public class BunnyScript : MonoBehaviour {
 				velocity *= Random.Range(1f, 5f);
 			}
 		} else if (type == CreatureType.Metal) {
-			float cosine = Mathf.Sin(-Time.deltaTime*Mathf.Deg2Rad * rotationSpeed);
-			float sine = Mathf.Cos(-Time.deltaTime*Mathf.Deg2Rad * rotationSpeed);
+			float sine = Mathf.Sin(-Time.deltaTime*Mathf.Deg2Rad * rotationSpeed);
+			float cosine = Mathf.Cos(-Time.deltaTime*Mathf.Deg2Rad * rotationSpeed);
 
 			float tx = _trans.position.x - rotationCentre.x;
 			float ty = _trans.position.y - rotationCentre.y;
 
-			float toX = (tx * sine) - (ty * cosine);
-			float toY = (tx * cosine) + (ty * sine);
+			float toX = (tx * cosine) - (ty * sine);
+			float toY = (tx * sine) + (ty * cosine);
 			
 			Vector2 normalVector = new Vector2(toX, toY);
 
@@ -182,14 +180,14 @@ public class BunnyScript : MonoBehaviour {
 			
 			_trans.localRotation = Quaternion.Euler(new Vector3(0,0,theta));
 		} else if (type == CreatureType.Lava) {
-			float cosine = Mathf.Sin(-Time.deltaTime*Mathf.Deg2Rad * rotationSpeed);
-			float sine = Mathf.Cos(-Time.deltaTime*Mathf.Deg2Rad * rotationSpeed);
+			float sine = Mathf.Sin(-Time.deltaTime*Mathf.Deg2Rad * rotationSpeed);
+			float cosine = Mathf.Cos(-Time.deltaTime*Mathf.Deg2Rad * rotationSpeed);
 
 			float tx = _trans.position.x - rotationCentre.x;
 			float ty = _trans.position.y - rotationCentre.y;
 
-			float toX = (tx * sine) - (ty * cosine);
-			float toY = (tx * cosine) + (ty * sine);
+			float toX = (tx * cosine) - (ty * sine);
+			float toY = (tx * sine) + (ty * cosine);
 			
 			Vector2 normalVector = new Vector2(toX, toY);
 			
@@ -202,14 +200,14 @@ public class BunnyScript : MonoBehaviour {
 			
 			_trans.localRotation = Quaternion.Euler(new Vector3(0,0,theta));
 		} else if (type == CreatureType.Ice) {
-			float cosine = Mathf.Sin(-Time.deltaTime*Mathf.Deg2Rad * rotationSpeed);
-			float sine = Mathf.Cos(-Time.deltaTime*Mathf.Deg2Rad * rotationSpeed);
+			float sine = Mathf.Sin(-Time.deltaTime*Mathf.Deg2Rad * rotationSpeed);
+			float cosine = Mathf.Cos(-Time.deltaTime*Mathf.Deg2Rad * rotationSpeed);
 
 			float tx = _trans.position.x - rotationCentre.x;
 			float ty = _trans.position.y - rotationCentre.y;
 
-			float toX = (tx * sine) - (ty * cosine);
-			float toY = (tx * cosine) + (ty * sine);
+			float toX = (tx * cosine) - (ty * sine);
+			float toY = (tx * sine) + (ty * cosine);
 			
 			Vector2 normalVector = new Vector2(toX, toY);
 
