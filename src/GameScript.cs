@@ -197,7 +197,7 @@ public class GameScript : MonoBehaviour {
 	public static Vector2 GeneratePickupsChain(float intensity, PlanetScript _planet, Vector2 _startPos, bool _offsetStartPos, float _angle, float _minLength, bool _generateFireBall, bool _downtime, ref Vector2 _landingVector) {
 
 		bool addedUpDownFireBall = true;
-		float distanceBetweenPickupsToNextPlanet = 0;
+		float landingHeading = 0;
 
 		float angle = _angle;
 		Vector2 vel_dir = new Vector2( Mathf.Cos(angle), Mathf.Sin(angle) );
@@ -221,7 +221,7 @@ public class GameScript : MonoBehaviour {
 		float[] dss = new float[1024];
 		float[] tss = new float[1024];
 
-		int tss_i = 0;
+		int pointCount = 0;
 
 		poss[0] = pos;
 		dss[0] = 0;
@@ -246,7 +246,7 @@ public class GameScript : MonoBehaviour {
 
 			i++;
 		}
-		tss_i = i;
+		pointCount = i;
 
 		float minLength = Random.Range(280.0f, 1300.0f);
 		if (_generateFireBall == true && _downtime == false) {
@@ -254,18 +254,18 @@ public class GameScript : MonoBehaviour {
 			minLength = Random.Range(fireMinLength, 1300);
 		}
 		minLength = Mathf.Clamp(minLength, _minLength, 1300);
-		int tss_i_2 = 0;
+		int landingIndex = 0;
 		// Cut point of the arc: the first sample past minLength plus the planet size, or more than
 		// 450 units above or below the start. This index becomes the landing point that is
 		// returned.
-		for (; tss_i_2 < tss_i; tss_i_2++) {
-			if (tss[tss_i_2] > minLength+_planet.size || Mathf.Abs(poss[tss_i_2].y - poss[0].y) > 450) {
+		for (; landingIndex < pointCount; landingIndex++) {
+			if (tss[landingIndex] > minLength+_planet.size || Mathf.Abs(poss[landingIndex].y - poss[0].y) > 450) {
 				break;
 			}
 		}
 
 		float planetMaxPickupY = float.NegativeInfinity;
-		for (int j = 0; j < tss_i; j++) {
+		for (int j = 0; j < pointCount; j++) {
 			if (poss[j].y > planetMaxPickupY) {
 				planetMaxPickupY = poss[j].y;
 			}
@@ -277,16 +277,16 @@ public class GameScript : MonoBehaviour {
 		// Heading of the last arc segment, measured as Atan2(dx, dy), so it is an angle from the
 		// +Y axis. It is then jittered by up to 30 degrees either way and turned back into a unit
 		// vector with Sin and Cos in the same order.
-		distanceBetweenPickupsToNextPlanet = Mathf.Atan2((poss[tss_i_2].x - poss[tss_i_2 - 1].x), (poss[tss_i_2].y - poss[tss_i_2 - 1].y));
+		landingHeading = Mathf.Atan2((poss[landingIndex].x - poss[landingIndex - 1].x), (poss[landingIndex].y - poss[landingIndex - 1].y));
 		float landingAngle = Random.Range(-30.0f, 30.0f) * Mathf.Deg2Rad;
-		distanceBetweenPickupsToNextPlanet += landingAngle;
+		landingHeading += landingAngle;
 
-		Vector2 landingDir = new Vector2(Mathf.Sin(distanceBetweenPickupsToNextPlanet), Mathf.Cos(distanceBetweenPickupsToNextPlanet));
+		Vector2 landingDir = new Vector2(Mathf.Sin(landingHeading), Mathf.Cos(landingHeading));
 		landingDir.Normalize();
 		_landingVector = landingDir;
 
 		int pickupsBeginning = 0;
-		int pickupsEnd = tss_i_2;
+		int pickupsEnd = landingIndex;
 
 		float pickupSpacing = 0;
 
@@ -336,8 +336,8 @@ public class GameScript : MonoBehaviour {
 		pickupSpacing = 70;
 		pos = new Vector2(_startPos.x, _startPos.y);
 
-		int j2 = 0;
-		int m = 0;
+		int spawnedCount = 0;
+		int skippedSlots = 0;
 		// Each slot moves at least 70 units further along the arc. The first downtime slots, and
 		// any slot that runs past the landing end, are consumed without spawning anything.
 		while(pickupCount-- > 0 && pickupsBeginning < pickupsEnd) {
@@ -346,8 +346,8 @@ public class GameScript : MonoBehaviour {
 				pickupSpacing += dss[++pickupsBeginning];
 			}
 
-			if (pickupsBeginning >= pickupsEnd || m < downtime) {
-				m++;
+			if (pickupsBeginning >= pickupsEnd || skippedSlots < downtime) {
+				skippedSlots++;
 				continue;
 			}
 			GameObject g = Instantiate(Resources.Load("Pickup")) as GameObject;
@@ -356,7 +356,7 @@ public class GameScript : MonoBehaviour {
 
 			// The first pickup of an arc always rolls at least 0.85, so it is never the plain
 			// 1-point kind. Within downtime stretches 80% of pickups are forced to the top tier.
-			float pickupRandomType = Random.Range((j2 > 0) ? 0.0f : 0.85f, 1.0f);
+			float pickupRandomType = Random.Range((spawnedCount > 0) ? 0.0f : 0.85f, 1.0f);
 			if (_downtime == true) {
 				if (Random.value < 0.8f) {
 					pickupRandomType = 1;
@@ -386,13 +386,13 @@ public class GameScript : MonoBehaviour {
 			pc._trans.rotation = Quaternion.AngleAxis(Mathf.Rad2Deg * angle3, Vector3.forward);
 
 			pos = new Vector2(poss[pickupsBeginning].x, poss[pickupsBeginning].y);
-			j2++;
+			spawnedCount++;
 			pickups.Add(pickupId,pc);
 			_planet.pickups.Add(pickupId);
 			pickupId++;
 		}
 
-		_planet.pickupCount = j2;
+		_planet.pickupCount = spawnedCount;
 		_planet.optimalJumpAngle = _angle;
 
 		float planetRadius = _planet.size * _planet.sphereCollider.radius;
@@ -433,16 +433,16 @@ public class GameScript : MonoBehaviour {
 	// addedUpDownFireBall is always true here, so a fire hazard depends only on the other flags,
 	// an arc wider than 800 units and a coin flip.
 	if (_planet.planetId > 0 && addedUpDownFireBall == true && _generateFireBall == true && _downtime == false) {
-		float width = Vector2.Distance(_startPos, poss[tss_i_2]);
+		float width = Vector2.Distance(_startPos, poss[landingIndex]);
 		if (width > 800 && Random.value > 0.5f) {
 			// The hazard bobs at the midpoint of the arc, between the lowest and highest of the
 			// start, landing and peak heights. It runs from one fire size below to three above
 			// that span, and the planet's pickup band is widened to match.
-			float prevY = Mathf.Min( new float[] {_startPos.y, poss[tss_i_2].y, _planet.maxPickupY} );
-			float nextY = Mathf.Max( new float[] {_startPos.y, poss[tss_i_2].y, _planet.maxPickupY} );
+			float prevY = Mathf.Min( new float[] {_startPos.y, poss[landingIndex].y, _planet.maxPickupY} );
+			float nextY = Mathf.Max( new float[] {_startPos.y, poss[landingIndex].y, _planet.maxPickupY} );
 
 			float firesize = 150;
-			Vector2 hazardStartPos = new Vector2(_startPos.x + ((poss[tss_i_2].x - _startPos.x)/2), prevY + (nextY - prevY)/2);
+			Vector2 hazardStartPos = new Vector2(_startPos.x + ((poss[landingIndex].x - _startPos.x)/2), prevY + (nextY - prevY)/2);
 			GameObject upDown = Instantiate(Resources.Load("FirePlanet"), new Vector3(hazardStartPos.x, hazardStartPos.y, _planet.transform.position.z), Quaternion.identity) as GameObject;
 			UpDownObstacleScript upDownObstacle = upDown.GetComponent<UpDownObstacleScript>();
 			upDownObstacle.obstacleId = obstacleId;
@@ -461,7 +461,7 @@ public class GameScript : MonoBehaviour {
 		}
 	}
 
-		return poss[tss_i_2];
+		return poss[landingIndex];
 	}
 
 	public static void SetPlanetSprite(SpriteRenderer _planetSprite, PlanetType _planetType, float m_planet_variation) {
@@ -696,14 +696,14 @@ public class GameScript : MonoBehaviour {
 	}
 
 	public void GenerateNewPlanets() {
-		int planetCountBefororCurrent = 0;
+		int planetCountAhead = 0;
 		PlanetScript lastScriptWithMaxPosition = null;
 		float maxPos = float.NegativeInfinity;
 		// Finds the rightmost planet ahead of the player to chain from. If none lies ahead,
 		// lastPlanet is null.
 		foreach(KeyValuePair<int, PlanetScript> plnt in planets) {
 			if (plnt.Value.transform.position.x > player.transform.position.x) {
-				planetCountBefororCurrent++;
+				planetCountAhead++;
 				if (plnt.Value.transform.position.x > maxPos) {
 					maxPos = plnt.Value.transform.position.x;
 					lastScriptWithMaxPosition = plnt.Value;
@@ -717,7 +717,7 @@ public class GameScript : MonoBehaviour {
 		
 		// Tops up the chain so that five planets lie to the right of the player. Planets already
 		// ahead count toward the five.
-		for (int i = planetCountBefororCurrent; i < 5; i++) {
+		for (int i = planetCountAhead; i < 5; i++) {
 
 			float dir = Random.value;
 

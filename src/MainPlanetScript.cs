@@ -36,11 +36,11 @@ public class MainPlanetScript : MonoBehaviour {
 			float sinb = Mathf.Sin(beta);
 			float x0 = aTrans.localPosition.x - rotationCentre.x;
 			float y0 = aTrans.localPosition.y - rotationCentre.y;
-			float xxx = x0 * cosb - y0 * sinb;
-			float yyy = x0 * sinb + y0 * cosb;
+			float x1 = x0 * cosb - y0 * sinb;
+			float y1 = x0 * sinb + y0 * cosb;
 		
 			//apply rotation
-			aTrans.localPosition = new Vector3(xxx + rotationCentre.x, yyy + rotationCentre.y, aTrans.localPosition.z);
+			aTrans.localPosition = new Vector3(x1 + rotationCentre.x, y1 + rotationCentre.y, aTrans.localPosition.z);
 			// The spin is separate from the orbit: 5 to 20 times 5 gives 25 to 100 degrees per
 			// second.
 			aTrans.localRotation = Quaternion.Euler(new Vector3(0, 0, aTrans.localRotation.eulerAngles.z - (speed[i] * 5.0f * Time.deltaTime)));

@@ -545,14 +545,14 @@ public class PauseScreenScript : MonoBehaviour
 			}
 		}
 		
-		string tens = string.Empty;
+		string leadingZero = string.Empty;
 		string countString = string.Empty;
 		if (GameState.Instance.active_goals[0]>=0)
 		{
 			// Icon ids below 10 get a leading zero, so 7 loads "goal07" and 12 loads "goal12".
-			tens = GameState.goals[GameState.Instance.active_goals[0]].iconId > 9 ? string.Empty : "0";
+			leadingZero = GameState.goals[GameState.Instance.active_goals[0]].iconId > 9 ? string.Empty : "0";
 			Goal1Icon.GetComponent<SpriteRenderer>().enabled = true;
-			Goal1Icon.GetComponent<SpriteRenderer>().sprite = Resources.Load<Sprite>(GameState.Instance.goalIconsAtlasPath+"goal"+tens+GameState.goals[GameState.Instance.active_goals[0]].iconId);	
+			Goal1Icon.GetComponent<SpriteRenderer>().sprite = Resources.Load<Sprite>(GameState.Instance.goalIconsAtlasPath+"goal"+leadingZero+GameState.goals[GameState.Instance.active_goals[0]].iconId);	
 			// Progress is rounded up for display, so 2.3 of 5 shows " (3/5)". Goals without
 			// displayCount show only their description.
 			countString = GameState.goals[GameState.Instance.active_goals[0]].displayCount ? " ("+Mathf.CeilToInt(GameState.goals[GameState.Instance.active_goals[0]].currentValue) + "/"+Mathf.CeilToInt(GameState.goals[GameState.Instance.active_goals[0]].goalValue)+")" : string.Empty;
@@ -598,9 +598,9 @@ public class PauseScreenScript : MonoBehaviour
 		
 		if (GameState.Instance.active_goals[1]>=0)
 		{
-			tens = GameState.goals[GameState.Instance.active_goals[1]].iconId > 9 ? string.Empty : "0";
+			leadingZero = GameState.goals[GameState.Instance.active_goals[1]].iconId > 9 ? string.Empty : "0";
 			Goal2Icon.GetComponent<SpriteRenderer>().enabled = true;
-			Goal2Icon.GetComponent<SpriteRenderer>().sprite = Resources.Load<Sprite>(GameState.Instance.goalIconsAtlasPath+"goal"+tens+GameState.goals[GameState.Instance.active_goals[1]].iconId);
+			Goal2Icon.GetComponent<SpriteRenderer>().sprite = Resources.Load<Sprite>(GameState.Instance.goalIconsAtlasPath+"goal"+leadingZero+GameState.goals[GameState.Instance.active_goals[1]].iconId);
 			countString = GameState.goals[GameState.Instance.active_goals[1]].displayCount ? " ("+Mathf.CeilToInt(GameState.goals[GameState.Instance.active_goals[1]].currentValue) + "/"+Mathf.CeilToInt(GameState.goals[GameState.Instance.active_goals[1]].goalValue)+")" : string.Empty;
 			Goal2Label.GetComponent<tk2dTextMesh>().text = GameState.goals[GameState.Instance.active_goals[1]].description + countString;
 			Goal2RewardLabel.GetComponent<tk2dTextMesh>().text = GameState.goals[GameState.Instance.active_goals[1]].reward.ToString();
@@ -642,9 +642,9 @@ public class PauseScreenScript : MonoBehaviour
 		
 		if (GameState.Instance.active_goals[2]>=0)
 		{
-			tens = GameState.goals[GameState.Instance.active_goals[2]].iconId > 9 ? string.Empty : "0";
+			leadingZero = GameState.goals[GameState.Instance.active_goals[2]].iconId > 9 ? string.Empty : "0";
 			Goal3Icon.GetComponent<SpriteRenderer>().enabled = true;
-			Goal3Icon.GetComponent<SpriteRenderer>().sprite = Resources.Load<Sprite>(GameState.Instance.goalIconsAtlasPath+"goal"+tens+GameState.goals[GameState.Instance.active_goals[2]].iconId);	
+			Goal3Icon.GetComponent<SpriteRenderer>().sprite = Resources.Load<Sprite>(GameState.Instance.goalIconsAtlasPath+"goal"+leadingZero+GameState.goals[GameState.Instance.active_goals[2]].iconId);	
 			countString = GameState.goals[GameState.Instance.active_goals[2]].displayCount ? " ("+Mathf.CeilToInt(GameState.goals[GameState.Instance.active_goals[2]].currentValue) + "/"+Mathf.CeilToInt(GameState.goals[GameState.Instance.active_goals[2]].goalValue)+")" : string.Empty;
 			Goal3Label.GetComponent<tk2dTextMesh>().text = GameState.goals[GameState.Instance.active_goals[2]].description + countString;
 			Goal3RewardLabel.GetComponent<tk2dTextMesh>().text = GameState.goals[GameState.Instance.active_goals[2]].reward.ToString();

@@ -287,8 +287,8 @@ public class PlayerScript : MonoBehaviour {
         	return b;  
 		if ((t=t/(d/2))==2) 
 			return b+c;  
-		float pi = 0.45f;
-		float p = d * pi;
+		float periodFraction = 0.45f;
+		float p = d * periodFraction;
 		float a = 0; 
 		float s = 0;  
 		if (a == 0f || a < Mathf.Abs(c)) {

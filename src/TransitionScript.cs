@@ -22,9 +22,9 @@ public class TransitionScript : MonoBehaviour
 		fadeIn = true;
 		duration = 0;
 		
-		Camera MainCamera = GameObject.FindWithTag("UICamera").GetComponent<Camera>();
+		Camera uiCamera = GameObject.FindWithTag("UICamera").GetComponent<Camera>();
 		
-		float cameraHeight = (MainCamera.orthographicSize * 2);
+		float cameraHeight = (uiCamera.orthographicSize * 2);
 		float cameraWidth = cameraHeight * Screen.width / Screen.height;
 		sceneWidth = cameraWidth;
 		sceneHeight = cameraHeight;
