@@ -69,8 +69,7 @@ public class GameScript : MonoBehaviour {
 	
 	public static T GetRandomEnum<T>() {
 		System.Array v = System.Enum.GetValues(typeof(T));
-		T randomThing = (T)v.GetValue(Random.Range(0, v.Length));
-		return randomThing;
+		return (T)v.GetValue(Random.Range(0, v.Length));
 	}
 
 	public static void PlayIntroSfx() {

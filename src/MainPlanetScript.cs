@@ -25,12 +25,11 @@ public class MainPlanetScript : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 		for (int i = 0; i < debris.Length; i++) {
-			float w = debrisSpeed;
 			var aTrans = debris[i].transform;
 			
 			// Converts degrees to radians. The negative sign makes the orbit run clockwise at 10
 			// degrees per second.
-			float beta = -Time.deltaTime * Mathf.Deg2Rad * w;
+			float beta = -Time.deltaTime * Mathf.Deg2Rad * debrisSpeed;
 			
 			float cosb = Mathf.Cos(beta);
 			float sinb = Mathf.Sin(beta);

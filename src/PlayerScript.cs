@@ -370,14 +370,12 @@ public class PlayerScript : MonoBehaviour {
 			jumpSpeed = maxJumpSpeed;
 		}
 		
-		float __time = 1.0f * jumpSpeed;	
-		
 		// While the jump is starting the player is held still. Movement and gravity resume once
 		// startingJump clears 0.1 s into flight.
 		if (!startingJump)
 		{
-			_trans.Translate(Time.deltaTime * velocity * __time, Space.World);
-			velocity.y += Time.deltaTime * GameScript.gravity * gravityMultiplier * __time;
+			_trans.Translate(Time.deltaTime * velocity * jumpSpeed, Space.World);
+			velocity.y += Time.deltaTime * GameScript.gravity * gravityMultiplier * jumpSpeed;
 		}
 		
 		if (!isFlying)
