@@ -1,9 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// One row in the shop list. It highlights while pressed and reports a short tap on itself to
-/// GameState.UpgradeClicked.
-/// </summary>
 public class SettingsScreenScript : MonoBehaviour
 {
 

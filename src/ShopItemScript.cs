@@ -1,6 +1,10 @@
 using System;
 using UnityEngine;
 
+/// <summary>
+/// One row in the shop list. It highlights while pressed and reports a short tap on itself to
+/// GameState.UpgradeClicked.
+/// </summary>
 public class ShopItemScript : MonoBehaviour
 {
 	public AudioClip buttonDownSfx;
